@@ -297,7 +297,7 @@ namespace Constructor
 
         #region Initializers
         public BuildingBlock()
-            : base(null)
+            : base((Model)null)
         {
 
         }
@@ -702,13 +702,13 @@ namespace Constructor
                                 {
                                     if (this.grid[i][j].uplink != null)
                                     {
-                                        // Each Live cell overwrites eq, so only the last compared
-                                        // attachment decides the result.
-                                        eq = this.grid[i][j].uplink.AllEquals(bl.grid[i][j].uplink);
+                                        // Every attachment compared must match, so one wrong
+                                        // block makes the whole structure unequal.
+                                        eq = eq && this.grid[i][j].uplink.AllEquals(bl.grid[i][j].uplink);
                                     }
                                     if (this.grid[i][j].downlink != null)
                                     {
-                                        eq = this.grid[i][j].downlink.AllEquals(bl.grid[i][j].downlink);
+                                        eq = eq && this.grid[i][j].downlink.AllEquals(bl.grid[i][j].downlink);
                                     }
                                 }
                             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Constructor.Physics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -35,8 +34,8 @@ namespace Constructor
         private static void RandomizeColours(BuildingBlock board, Options.Difficulty difficulty) {
             // The colour table is shuffled per board, so the same layout gets different colours
             // each game.
-            Enum[] colors = new Enum[] {BuildingBlock.Colour.Red, BuildingBlock.Colour.Green,
-                BuildingBlock.Colour.Yellow, BuildingBlock.Colour.Blue, BuildingBlock.Colour.Purple };
+            Enum[] colors = new Enum[] {BuildingBlock.Colour.R, BuildingBlock.Colour.DG,
+                BuildingBlock.Colour.Y, BuildingBlock.Colour.B, BuildingBlock.Colour.O };
             Util.Shuffle( colors );
             int index = 0;
             for (int i = 1; i <= MaxLevel; i++)

@@ -128,7 +128,7 @@ namespace Constructor
 
 		private void mainOptionsDlg_ClosedEvent(Dialog.UserAction action)
 		{
-			if (action == Dialog.UserAction.Ok) {
+			if (action == Dialog.UserAction.OK) {
 				int selectedIndex = mainOptionsDlg.Selected;
 				string optionSelected = MainOptions.Instance[selectedIndex].Name;
 

@@ -26,7 +26,7 @@ namespace Constructor
 		public PlayBuildState(GraphicsDeviceManager graphics, ContentManager content, IGameState previous, IGameState next)
 			: base(graphics, content, previous, next)
 		{
-			gameType = GameType.Build;
+			gameType = GameType.Recreational;
 		}
 
 		public override void LoadContent()
@@ -141,14 +141,14 @@ namespace Constructor
 		protected override void ResetBoard(MainOptions.BoardSize size)
 		{
 			BuildingBlock.Reset();
-			BuildingBlock.Type boardType = BuildingBlock.Type.Large;
+			BuildingBlock.Type boardType = BuildingBlock.Type.Board;
 
 			switch (size) {
 				case MainOptions.BoardSize.Small:
-					boardType = BuildingBlock.Type.Small;
+					boardType = BuildingBlock.Type.SmallBoard;
 					break;
 				case MainOptions.BoardSize.Medium:
-					boardType = BuildingBlock.Type.Medium;
+					boardType = BuildingBlock.Type.MediumBoard;
 					break;
 			}
 
@@ -168,7 +168,7 @@ namespace Constructor
 		{
 			base.gameOptionsDlg_ClosedEvent(action);
 
-			if (action == Dialog.UserAction.Ok) {
+			if (action == Dialog.UserAction.OK) {
 				string optionSelected = gameOptions[gameOptionsDlg.Selected].Name;
 
 				switch (optionSelected) {

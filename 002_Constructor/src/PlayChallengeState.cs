@@ -71,7 +71,7 @@ namespace Constructor
 		public PlayChallengeState(GraphicsDeviceManager graphics, ContentManager content, IGameState previous, IGameState next)
 			: base(graphics, content, previous, next)
 		{
-			gameType = GameType.Challenge;
+			gameType = GameType.Challange;
 		}
 
 		public override void LoadContent()
@@ -89,7 +89,7 @@ namespace Constructor
 		protected override void ResetBoard(MainOptions.BoardSize size)
 		{
 			BuildingBlock.Reset();
-			board = BlockFactory.CreateBlock(content, BuildingBlock.Type.Small, Color.Green);
+			board = BlockFactory.CreateBlock(content, BuildingBlock.Type.SmallBoard, Color.Green);
 			ResetSelector();
 		}
 
@@ -142,7 +142,7 @@ namespace Constructor
 						stopWatch.Countdown = completion;
 						substate = Substate.Building;
 						boardToCompare = board;
-						board = BlockFactory.CreateBlock(content, BuildingBlock.Type.Challenge, Color.Green);
+						board = BlockFactory.CreateBlock(content, BuildingBlock.Type.TinyBoard, Color.Green);
 						// Clears the global block registry after the empty challenge board is
 						// created, so only blocks placed by the player are tracked for comparison.
 						BuildingBlock.AllBlocks.Clear();

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Constructor.GameObjects;
 
 namespace Constructor
 {
@@ -80,11 +79,11 @@ namespace Constructor
         private static readonly string[] Tracks = new string[] { "track01", "track02", "track03" };
         private static readonly BuildingBlock.Type[] BlockTypes = new BuildingBlock.Type[]
         { 
-                BuildingBlock.Type.Block,
-                BuildingBlock.Type.SixPack,
-                BuildingBlock.Type.Wedge,
-                BuildingBlock.Type.Ramp,
-                BuildingBlock.Type.BaseballStadium
+                BuildingBlock.Type.A,
+                BuildingBlock.Type.B,
+                BuildingBlock.Type.C,
+                BuildingBlock.Type.D,
+                BuildingBlock.Type.F
         };
 
         private static readonly Color[] BlockColors = new Color[]
@@ -220,7 +219,7 @@ namespace Constructor
             camera.Elevation = 40;
             previousKeyboardState = Keyboard.GetState();
             previousGamePadState = GamePad.GetState(controllingPlayer);
-            orientation = BuildingBlock.Orientation.X;
+            orientation = BuildingBlock.Orientation.D;
             complete = false;
             spriteBatch = new SpriteBatch(graphics.GraphicsDevice);
             font = content.Load<SpriteFont>("Fonts\\Tiny");
@@ -236,15 +235,15 @@ namespace Constructor
             infoBack = new Rectangle((int)infoPanelPosition.X, (int)infoPanelPosition.Y + 20, infoPanel.Width, infoPanel.Height - 42);
 
             cap = new DefaultGameObject(content.Load<Model>("Meshes\\cap"));
-            caps[BuildingBlock.Colour.Green] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-green"));
-            caps[BuildingBlock.Colour.White] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-white"));
-            caps[BuildingBlock.Colour.Yellow] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-yellow"));
-            caps[BuildingBlock.Colour.DarkGreen] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-dg"));
-            caps[BuildingBlock.Colour.Orange] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-orange"));
-            caps[BuildingBlock.Colour.Gray] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-gray"));
-            caps[BuildingBlock.Colour.Red] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-red"));
-            caps[BuildingBlock.Colour.Blue] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-blue"));
-            caps[BuildingBlock.Colour.LightGray] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-lightgray"));
+            caps[BuildingBlock.Colour.G] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-green"));
+            caps[BuildingBlock.Colour.W] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-white"));
+            caps[BuildingBlock.Colour.Y] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-yellow"));
+            caps[BuildingBlock.Colour.DG] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-dg"));
+            caps[BuildingBlock.Colour.O] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-orange"));
+            caps[BuildingBlock.Colour.Gr] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-gray"));
+            caps[BuildingBlock.Colour.R] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-red"));
+            caps[BuildingBlock.Colour.B] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-blue"));
+            caps[BuildingBlock.Colour.LG] = new DefaultGameObject(content.Load<InstancedModel>("Meshes\\cap-lightgray"));
 
             selector = new Selector(content.Load<Model>("Meshes\\selector"));
             selected = content.Load<Texture2D>("Textures\\transparent");
@@ -391,13 +390,13 @@ namespace Constructor
                 {
                     // A cap is shown only where the cell has no link type or no block stacked on
                     // it, so covered studs are not drawn.
-                    if (block.grid[i][j].type == BuildingBlock.Link.Type.None ||
+                    if (block.grid[i][j].type == BuildingBlock.Link.Type.Empty ||
                         block.grid[i][j].uplink == null)
                     {
                         // Cap placement depends on orientation and footprint: multi-row blocks are
                         // centred on the block position, while single-row blocks start at the
                         // position offset by the margin.
-                        if (block.Orient == BuildingBlock.Orientation.X)
+                        if (block.Orient == BuildingBlock.Orientation.D)
                         {
                             if (block.Nz > 1)
                             {
@@ -459,7 +458,7 @@ namespace Constructor
                     }
                     // Horizontal links carry the blocks attached above and below this one;
                     // recursing draws the whole structure from the board downward.
-                    if (block.grid[i][j].type == BuildingBlock.Link.Type.Horizontal)
+                    if (block.grid[i][j].type == BuildingBlock.Link.Type.Live)
                     {
                         BuildingBlock.Link link = block.grid[i][j];
                         if (link.uplink != null)
@@ -634,8 +633,8 @@ namespace Constructor
                             SoundProxy.PlaySound("move");
                         }
                         break;
-                    case Direction.Forward:
-                        if (CollisionDetector.CanMove(board, current, Direction.Forward))
+                    case Direction.Forth:
+                        if (CollisionDetector.CanMove(board, current, Direction.Forth))
                         {
                             position.X -= Constants.SpaceUnit.X;
                             SoundProxy.PlaySound("move");
@@ -643,7 +642,7 @@ namespace Constructor
                         else if (position.X >= board.MinLeft)
                         {
                             freeFall = true;
-                            while (!CollisionDetector.CanMove(board, current, Direction.Forward))
+                            while (!CollisionDetector.CanMove(board, current, Direction.Forth))
                             {
                                 AdjustPositionUpward(current);
                             }
@@ -652,8 +651,8 @@ namespace Constructor
                             SoundProxy.PlaySound("move");
                         }
                         break;
-                    case Direction.Backward:
-                        if (CollisionDetector.CanMove(board, current, Direction.Backward))
+                    case Direction.Back:
+                        if (CollisionDetector.CanMove(board, current, Direction.Back))
                         {
                             position.X += Constants.SpaceUnit.X;
                             SoundProxy.PlaySound("move");
@@ -661,7 +660,7 @@ namespace Constructor
                         else if (position.X < board.MaxRight)
                         {
                             freeFall = true;
-                            while (!CollisionDetector.CanMove(board, current, Direction.Backward))
+                            while (!CollisionDetector.CanMove(board, current, Direction.Back))
                             {
                                 AdjustPositionUpward(current);
                             }
@@ -744,7 +743,7 @@ namespace Constructor
             }
         }
 
-        private BuildingBlock.Orientation orientation = BuildingBlock.Orientation.X;
+        private BuildingBlock.Orientation orientation = BuildingBlock.Orientation.D;
 
         /// <summary>
         /// Before turning, the block is lifted until rotating no longer collides. This loop does
@@ -759,13 +758,13 @@ namespace Constructor
                 {
                     AdjustPositionUpward();
                 }
-                if (orientation == BuildingBlock.Orientation.X)
+                if (orientation == BuildingBlock.Orientation.D)
                 {
-                    orientation = BuildingBlock.Orientation.Z;
+                    orientation = BuildingBlock.Orientation.R;
                 }
                 else
                 {
-                    orientation = BuildingBlock.Orientation.X;
+                    orientation = BuildingBlock.Orientation.D;
                 }
                 nextBlock.Orient = orientation;
                 if (freeFall)
@@ -787,17 +786,17 @@ namespace Constructor
                 case Camera.CameraLocation.Left:
                     switch (dir)
                     {
-                        case Direction.Forward:
+                        case Direction.Forth:
                             dir = Direction.Left;
                             break;
-                        case Direction.Backward:
+                        case Direction.Back:
                             dir = Direction.Right;
                             break;
                         case Direction.Left:
-                            dir = Direction.Backward;
+                            dir = Direction.Back;
                             break;
                         case Direction.Right:
-                            dir = Direction.Forward;
+                            dir = Direction.Forth;
                             break;
                     }
                     break;
@@ -810,28 +809,28 @@ namespace Constructor
                         case Direction.Left:
                             dir = Direction.Right;
                             break;
-                        case Direction.Backward:
-                            dir = Direction.Forward;
+                        case Direction.Back:
+                            dir = Direction.Forth;
                             break;
-                        case Direction.Forward:
-                            dir = Direction.Backward;
+                        case Direction.Forth:
+                            dir = Direction.Back;
                             break;
                     }
                     break;
                 case Camera.CameraLocation.Right:
                     switch (dir)
                     {
-                        case Direction.Forward:
+                        case Direction.Forth:
                             dir = Direction.Right;
                             break;
-                        case Direction.Backward:
+                        case Direction.Back:
                             dir = Direction.Left;
                             break;
                         case Direction.Left:
-                            dir = Direction.Forward;
+                            dir = Direction.Forth;
                             break;
                         case Direction.Right:
-                            dir = Direction.Backward;
+                            dir = Direction.Back;
                             break;
                     }
                     break;
@@ -886,13 +885,13 @@ namespace Constructor
                         currentKeyboardState.IsKeyUp(Keys.LeftShift) &&
                         currentKeyboardState.IsKeyUp(Keys.RightShift))
             {
-                MoveCurrent(Direction.Forward);
+                MoveCurrent(Direction.Forth);
             }
             else if (currentKeyboardState.IsKeyDown(Keys.Right) &&
                         currentKeyboardState.IsKeyUp(Keys.LeftShift) &&
                         currentKeyboardState.IsKeyUp(Keys.RightShift))
             {
-                MoveCurrent(Direction.Backward);
+                MoveCurrent(Direction.Back);
             }
             else if (currentKeyboardState.IsKeyDown(Keys.PageDown) &&
                         previousKeyboardState.IsKeyUp(Keys.PageDown))
@@ -1203,11 +1202,11 @@ namespace Constructor
 
             if (currentGamePadState.ThumbSticks.Left.X > Tolerance)
             {
-                MoveCurrent(Direction.Backward);
+                MoveCurrent(Direction.Back);
             }
             else if (currentGamePadState.ThumbSticks.Left.X < -Tolerance)
             {
-                MoveCurrent(Direction.Forward);
+                MoveCurrent(Direction.Forth);
             }
 
             if (currentGamePadState.ThumbSticks.Left.Y > Tolerance)
