@@ -28,8 +28,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public static Color DarkOrange { get { return new Color(255, 140, 0); } }
         public static Color Gray { get { return new Color(128, 128, 128); } }
         public static Color Green { get { return new Color(0, 128, 0); } }
-        public static Color LightGray { get { return new Color(211, 211, 211); } }
-        public static Color Purple { get { return new Color(128, 0, 128); } }
         public static Color Red { get { return new Color(255, 0, 0); } }
         public static Color White { get { return new Color(255, 255, 255); } }
         public static Color WhiteSmoke { get { return new Color(245, 245, 245); } }
@@ -39,7 +37,7 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             { "Black", Black }, { "Blue", Blue }, { "DarkBlue", DarkBlue }, { "DarkGray", DarkGray },
             { "DarkGreen", DarkGreen }, { "DarkOrange", DarkOrange }, { "Gray", Gray }, { "Green", Green },
-            { "LightGray", LightGray }, { "Purple", Purple }, { "Red", Red }, { "White", White },
+            { "Red", Red }, { "White", White },
             { "WhiteSmoke", WhiteSmoke }, { "Yellow", Yellow },
         };
 

@@ -129,7 +129,7 @@ namespace Microsoft.Xna.Framework.Content
         }
 
         public int ReadInt32() { return int.Parse(NextToken(), NumberStyles.Integer, CultureInfo.InvariantCulture); }
-        public float ReadSingle() { return float.Parse(NextToken(), NumberStyles.Float, CultureInfo.InvariantCulture); }
+        private float ReadSingle() { return float.Parse(NextToken(), NumberStyles.Float, CultureInfo.InvariantCulture); }
         public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
 
         /// <summary>

@@ -14,9 +14,9 @@ namespace Microsoft.Xna.Framework.Input
     [Flags]
     public enum Buttons
     {
-        DPadUp = 1 << 0, DPadDown = 1 << 1, DPadLeft = 1 << 2, DPadRight = 1 << 3,
-        Start = 1 << 4, Back = 1 << 5, LeftShoulder = 1 << 6, RightShoulder = 1 << 7,
-        A = 1 << 8, B = 1 << 9, X = 1 << 10, Y = 1 << 11,
+        DPadUp = 1 << 0, DPadDown = 1 << 1,
+        Start = 1 << 4, LeftShoulder = 1 << 6, RightShoulder = 1 << 7,
+        A = 1 << 8, B = 1 << 9, X = 1 << 10,
         LeftTrigger = 1 << 12, RightTrigger = 1 << 13,
         LeftThumbstickLeft = 1 << 14, LeftThumbstickRight = 1 << 15, LeftThumbstickUp = 1 << 16, LeftThumbstickDown = 1 << 17,
         RightThumbstickLeft = 1 << 18, RightThumbstickRight = 1 << 19, RightThumbstickUp = 1 << 20, RightThumbstickDown = 1 << 21,
@@ -103,14 +103,7 @@ namespace Microsoft.Xna.Framework.Input
         internal GamePadButtons(Buttons held) { this.held = held; }
         private ButtonState Of(Buttons b) { return (held & b) != 0 ? ButtonState.Pressed : ButtonState.Released; }
 
-        public ButtonState A { get { return Of(Buttons.A); } }
-        public ButtonState B { get { return Of(Buttons.B); } }
-        public ButtonState X { get { return Of(Buttons.X); } }
-        public ButtonState Y { get { return Of(Buttons.Y); } }
-        public ButtonState Back { get { return Of(Buttons.Back); } }
         public ButtonState Start { get { return Of(Buttons.Start); } }
-        public ButtonState LeftShoulder { get { return Of(Buttons.LeftShoulder); } }
-        public ButtonState RightShoulder { get { return Of(Buttons.RightShoulder); } }
     }
 
     public struct GamePadDPad
@@ -121,8 +114,6 @@ namespace Microsoft.Xna.Framework.Input
 
         public ButtonState Up { get { return Of(Buttons.DPadUp); } }
         public ButtonState Down { get { return Of(Buttons.DPadDown); } }
-        public ButtonState Left { get { return Of(Buttons.DPadLeft); } }
-        public ButtonState Right { get { return Of(Buttons.DPadRight); } }
     }
 
     public struct GamePadThumbSticks

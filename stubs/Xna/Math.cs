@@ -127,7 +127,6 @@ namespace Microsoft.Xna.Framework
 
     public static class MathHelper
     {
-        public const float Pi = (float)Math.PI;
         public const float TwoPi = (float)(Math.PI * 2);
         public const float PiOver2 = (float)(Math.PI / 2);
 
