@@ -456,7 +456,7 @@ namespace Constructor
                             GraphicsProxy.DrawGameObject(cap, camera.ViewMatrix, camera.ProjectionMatrix);
                         }
                     }
-                    // Horizontal links carry the blocks attached above and below this one;
+                    // Live links carry the blocks attached above and below this one;
                     // recursing draws the whole structure from the board downward.
                     if (block.grid[i][j].type == BuildingBlock.Link.Type.Live)
                     {

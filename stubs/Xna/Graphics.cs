@@ -155,19 +155,13 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Dispose() { }
     }
 
-    /// <summary>A font that measures every character 10 wide and every line 20 high.</summary>
+    /// <summary>A font that measures every character 10 wide and 20 high.</summary>
     public class SpriteFont
     {
         internal SpriteFont(string name) { Name = name; }
         internal string Name { get; private set; }
 
-        public Vector2 MeasureString(string text)
-        {
-            string[] lines = (text ?? "").Split('\n');
-            int longest = 0;
-            foreach (string line in lines) longest = Math.Max(longest, line.TrimEnd('\r').Length);
-            return new Vector2(longest * 10, lines.Length * 20);
-        }
+        public Vector2 MeasureString(string text) { return new Vector2(text.Length * 10, 20); }
     }
 
     /// <summary>A model with one mesh drawn with one BasicEffect.</summary>

@@ -14,19 +14,13 @@ namespace Microsoft.Xna.Framework
 
         public static Vector2 Zero { get { return new Vector2(); } }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
-        public static Vector2 operator *(Vector2 a, float s) { return new Vector2(a.X * s, a.Y * s); }
-        public static Vector2 operator *(float s, Vector2 a) { return a * s; }
-        public static Vector2 operator /(Vector2 a, float s) { return new Vector2(a.X / s, a.Y / s); }
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
         public bool Equals(Vector2 other) { return this == other; }
         public override bool Equals(object obj) { return obj is Vector2 && this == (Vector2)obj; }
         public override int GetHashCode() { return HashCode.Combine(X, Y); }
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "{{X:{0} Y:{1}}}", X, Y); }
     }
 
     public struct Vector3 : IEquatable<Vector3>
@@ -143,6 +137,5 @@ namespace Microsoft.Xna.Framework
         public int Right { get { return X + Width; } }
         public int Bottom { get { return Y + Height; } }
 
-        public override string ToString() { return string.Format("{{X:{0} Y:{1} Width:{2} Height:{3}}}", X, Y, Width, Height); }
     }
 }
