@@ -210,7 +210,7 @@ namespace Constructor
                 {
                     for (int j = 0; j < this.grid[i].Length; j++)
                     {
-                        if (this.grid[i][j].type == BuildingBlock.Link.Type.Live)
+                        if (this.grid[i][j].downType == BuildingBlock.Link.Type.Live)
                         {
                             if (this.grid[i][j].downlink != null)
                             {
@@ -342,7 +342,7 @@ namespace Constructor
         /// <summary>
         /// The first cell that lands on this grid becomes Live and registers the block in
         /// AllBlocks; later cells become Taken. child decides whether the cells record the block as
-        /// above (uplink) or below (downlink).
+        /// above (uplink, type) or below (downlink, downType).
         /// </summary>
         private void Attach(BuildingBlock nextBlock, bool child)
         {
@@ -367,7 +367,7 @@ namespace Constructor
                         {
                             if (!head)
                             {
-                                link.type = BuildingBlock.Link.Type.Live;
+                                if (child) link.type = BuildingBlock.Link.Type.Live; else link.downType = BuildingBlock.Link.Type.Live;
                                 head = true;
                                 // If no cell overlaps, the block is never added to AllBlocks and
                                 // records no link.
@@ -375,7 +375,7 @@ namespace Constructor
                             }
                             else
                             {
-                                link.type = BuildingBlock.Link.Type.Taken;
+                                if (child) link.type = BuildingBlock.Link.Type.Taken; else link.downType = BuildingBlock.Link.Type.Taken;
                             }
 
                             if (child)
@@ -405,13 +405,13 @@ namespace Constructor
                         {
                             if (!head)
                             {
-                                link.type = BuildingBlock.Link.Type.Live;
+                                if (child) link.type = BuildingBlock.Link.Type.Live; else link.downType = BuildingBlock.Link.Type.Live;
                                 head = true;
                                 AllBlocks.Add(nextBlock);
                             }
                             else
                             {
-                                link.type = BuildingBlock.Link.Type.Taken;
+                                if (child) link.type = BuildingBlock.Link.Type.Taken; else link.downType = BuildingBlock.Link.Type.Taken;
                             }
 
                             if (child)
@@ -548,11 +548,9 @@ namespace Constructor
                             CleanUp(deadBlock);
                             old.grid[i][j].uplink = null;
 
-                            // A cell goes back to Empty only when nothing hangs below it either.
-                            if (old.grid[i][j].downlink == null)
-                            {
-                                old.grid[i][j].type = Link.Type.Empty;
-                            }
+                            // The cell's state for the block on top goes back to Empty; what hangs
+                            // below keeps its own.
+                            old.grid[i][j].type = Link.Type.Empty;
                         }
                     }
                 }
@@ -621,10 +619,7 @@ namespace Constructor
                         {
                             old.grid[i][j].downlink = null;
                             CleanUp(deadBlock);
-                            if (old.grid[i][j].uplink == null)
-                            {
-                                old.grid[i][j].type = Link.Type.Empty;
-                            }
+                            old.grid[i][j].downType = Link.Type.Empty;
                         }
                     }
                 }
@@ -698,15 +693,15 @@ namespace Constructor
                         {
                             for (int j = 0; j < this.nz; j++)
                             {
-                                if (this.grid[i][j].type == BuildingBlock.Link.Type.Live)
+                                if (this.grid[i][j].type == BuildingBlock.Link.Type.Live || this.grid[i][j].downType == BuildingBlock.Link.Type.Live)
                                 {
-                                    if (this.grid[i][j].uplink != null)
+                                    if (this.grid[i][j].uplink != null && this.grid[i][j].type == BuildingBlock.Link.Type.Live)
                                     {
                                         // Every attachment compared must match, so one wrong
                                         // block makes the whole structure unequal.
                                         eq = eq && this.grid[i][j].uplink.AllEquals(bl.grid[i][j].uplink);
                                     }
-                                    if (this.grid[i][j].downlink != null)
+                                    if (this.grid[i][j].downlink != null && this.grid[i][j].downType == BuildingBlock.Link.Type.Live)
                                     {
                                         eq = eq && this.grid[i][j].downlink.AllEquals(bl.grid[i][j].downlink);
                                     }
@@ -772,6 +767,11 @@ namespace Constructor
             public Type type;
 
             /// <summary>
+            /// Type of the link for the block attached underneath; type stands for the block on top.
+            /// </summary>
+            public Type downType;
+
+            /// <summary>
             /// Pretty print
             /// </summary>
             /// <returns>A stirng describing the current link</returns>
@@ -792,7 +792,7 @@ namespace Constructor
 
                 Link bl = obj as Link;
 
-                if (bl != null && this.type == bl.type)
+                if (bl != null && this.type == bl.type && this.downType == bl.downType)
                 {
                     if (this.downlink != null)
                     {

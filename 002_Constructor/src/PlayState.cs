@@ -458,14 +458,14 @@ namespace Constructor
                     }
                     // Live links carry the blocks attached above and below this one;
                     // recursing draws the whole structure from the board downward.
-                    if (block.grid[i][j].type == BuildingBlock.Link.Type.Live)
+                    if (block.grid[i][j].type == BuildingBlock.Link.Type.Live || block.grid[i][j].downType == BuildingBlock.Link.Type.Live)
                     {
                         BuildingBlock.Link link = block.grid[i][j];
-                        if (link.uplink != null)
+                        if (link.uplink != null && link.type == BuildingBlock.Link.Type.Live)
                         {
                             DrawBuildingBlock(link.uplink);
                         }
-                        if (link.downlink != null)
+                        if (link.downlink != null && link.downType == BuildingBlock.Link.Type.Live)
                         {
                             DrawBuildingBlock(link.downlink);
                         }

@@ -110,6 +110,34 @@ namespace Constructor.Tests
         }
 
         [Fact]
+        public void ABlockOnTopAndOneHungBeneathTheSameBrickAreEachListedOnce()
+        {
+            // The hung brick's first cell lands on a cell that the top brick holds, not its first.
+            BuildingBlock top = Brick(10, 3, 0), hung = Brick(20, 1, 0);
+            onA.Attach(top);
+            onA.AttachUnder(hung);
+            Assert.Equal(new[] { top }, onA.UC);
+            Assert.Equal(new[] { hung }, onA.DC);
+
+            BuildingBlock copy = BlockFactory.CreateBlock(null, BuildingBlock.Type.SmallBoard, Color.DarkGray);
+            BuildingBlock copyA = Brick(0, 1, 0), copyOnA = Brick(10, 2, 0);
+            copy.Attach(copyA);
+            copyA.Attach(copyOnA);
+            copyOnA.AttachUnder(Brick(20, 1, 0));
+
+            // Taking the top brick away leaves the cells as if it had never been there.
+            board.DetatchBlock(board, top);
+            Assert.Empty(onA.UC);
+            Assert.Equal(new[] { hung }, onA.DC);
+            Assert.True(copy.AllEquals(board));
+
+            // A top brick attached after the hung one leaves it listed.
+            copyOnA.Attach(Brick(10, 3, 0));
+            Assert.Single(copyOnA.UC);
+            Assert.Single(copyOnA.DC);
+        }
+
+        [Fact]
         public void DeletingABlockTakesWhatStandsOnItAndNeverTheBoard()
         {
             BuildingBlock hung = Brick(20, 1, 0);
