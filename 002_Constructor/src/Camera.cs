@@ -69,8 +69,8 @@ namespace Constructor {
             }
             set {
                 cameraYAngle = value;
-                // Only negative angles are wrapped, adding 360 once; values of 360 or more are
-                // kept as given.
+                // Negative angles are wrapped by adding 360 once, and values of 360 or more by
+                // taking 360 away once.
                 NormalizeCameraAngle();
                 RecalculateCameraPosition();
             }
@@ -96,7 +96,7 @@ namespace Constructor {
         /// <summary>
         /// Yaw is split into 90-degree sectors centred on 0, 90, 180 and 270: for example 200 gives
         /// Front and 300 gives Right. The boundary values 45 and 135 are matched only by the Left
-        /// test at the end; anything outside 0..360 falls back to Front.
+        /// test at the end; Angle keeps the yaw within 0..360.
         /// </summary>
         public CameraLocation Location {
             get {
@@ -162,6 +162,9 @@ namespace Constructor {
         private void NormalizeCameraAngle() {
             if( cameraYAngle < 0f ) {
                 cameraYAngle = 360 + cameraYAngle;
+            }
+            if( cameraYAngle >= 360f ) {
+                cameraYAngle = cameraYAngle - 360;
             }
         }
 

@@ -60,6 +60,8 @@ namespace Constructor.Tests
                 s.Press("RightThumbstickRight", "DPadUp");
                 Assert.True(camera.Angle > angle);
                 Assert.True(camera.Distance > distance);
+                camera.Angle = 370;
+                Assert.Equal(Camera.CameraLocation.Back, camera.Location);
 
                 Assert.Contains("(sound: delete)", s.After("B", ""));
                 Assert.Contains("Block Reserve: 500", s.Screen);
