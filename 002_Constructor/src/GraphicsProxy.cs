@@ -46,7 +46,7 @@ namespace Constructor
         }
 
         /// <summary>
-        /// This overload builds its own world matrix (rotation about Z, then scale, then
+        /// This overload builds its own world matrix (scale, then rotation about Z, then
         /// translation) and leaves the projection as it is on the effects.
         /// </summary>
         public static void DrawGameObject(GameObject gameObject, Vector3 position, Vector3 scale, Matrix cameraViewMatrix) {
@@ -59,14 +59,18 @@ namespace Constructor
                     effect.EnableDefaultLighting();
                     effect.PreferPerPixelLighting = true;
                     effect.View = cameraViewMatrix;
-                    // Order matters: rotating before scaling keeps a non-uniform scale on the
+                    // Order matters: scaling before rotating keeps a non-uniform scale on the
                     // model's own axes, and translating last puts the result at the given
                     // position.
                     effect.World =
-						Matrix.CreateRotationZ(gameObject.orientation.Z) *
 						Matrix.CreateScale(scale) *
+						Matrix.CreateRotationZ(gameObject.orientation.Z) *
 						Matrix.CreateTranslation(position);
                     effect.DiffuseColor = gameObject.color.ToVector3();
+                    // The effects are shared, so the texture of the last object drawn is cleared
+                    // or replaced as in the overload above.
+                    effect.Texture = gameObject.texture;
+                    effect.TextureEnabled = gameObject.texture != null;
                 }
                 mesh.Draw();
             }
