@@ -46,6 +46,7 @@ namespace Constructor
 		private string endMessage;
 
 		private Award[] givenAwards = new Award[] { };
+		private GamePadState lastGamePadState;
 		private Texture2D[] awardImages;
 
 		public override int MaxBlocks
@@ -119,6 +120,8 @@ namespace Constructor
 
 		public override void Update(GameTime gameTime)
 		{
+			// The base update keeps the pad state of this frame, so the last frame's is kept here.
+			lastGamePadState = previousGamePadState;
 			base.Update(gameTime);
 
 			stopWatch.Pause(gameOptionsDlg.IsActive || IsSuspended);
@@ -230,14 +233,14 @@ namespace Constructor
 		#endregion
 
 		/// <summary>
-		/// Any frame with A or B held ends the state; no press-and-release edge is required.
+		/// A new press of A or B ends the state; a button still held from building does not.
 		/// </summary>
 		private void WaitForInput()
 		{
 			// Wait for key press.
 			var gamepadState_ = GamePad.GetState(controllingPlayer);
 
-			if (gamepadState_.IsButtonDown(Buttons.A) || gamepadState_.IsButtonDown(Buttons.B))
+			if (Util.SinglePress(Buttons.A, gamepadState_, lastGamePadState) || Util.SinglePress(Buttons.B, gamepadState_, lastGamePadState))
 				complete = true;
 			
 			previousGamePadState = gamepadState_;

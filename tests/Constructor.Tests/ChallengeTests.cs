@@ -132,7 +132,8 @@ namespace Constructor.Tests
                 Assert.Contains("Meshes\\cap-green (-45, 12, -45) White x100", s.Screen);
                 Assert.DoesNotContain("(sound: success)", s.After(""));
                 CopyOnto(Session.Field<BuildingBlock>(state, "boardToCompare"), Session.Field<BuildingBlock>(state, "board"));
-                string output = s.After("");
+                // B held as the last copy is accepted does not close the end screen.
+                string output = s.After(left > 1 ? "" : "B");
                 if (left > 1)
                 {
                     Assert.Contains("(sound: success)", output);
