@@ -114,9 +114,11 @@ namespace Constructor
 
         private static void StorageDeviceSelectorCallback(IAsyncResult result) {          
             // When the player closes the selector without choosing, EndShowStorageDeviceSelector
-            // can return null; the event fires in that case as well.
+            // can return null; the event fires in that case as well, and the selector is shown
+            // again.
             if (result != null && result.IsCompleted) {
                 device = Guide.EndShowStorageDeviceSelector(result);
+                showed = device != null;
                 FireEvent();
             }
             else {
@@ -135,13 +137,15 @@ namespace Constructor
             if (device != null) {
                 StorageContainer container = device.OpenContainer(StorageName);
                 string filename = Path.Combine(container.Path, fileName);
-                FileStream stream = File.Create(filename);
+                FileStream stream = null;
                 try {
+                    stream = File.Create(filename);
                     XmlSerializer xml = new XmlSerializer(obj.GetType());
                     xml.Serialize(stream, obj);
                 }
                 finally {
-                    stream.Close();
+                    if (stream != null)
+                        stream.Close();
                     container.Dispose();
                 }
             }           

@@ -12,6 +12,9 @@ namespace Microsoft.Xna.Framework.GamerServices
     public sealed class GamerServicesComponent : GameComponent
     {
         public GamerServicesComponent(Game game) : base(game) { }
+
+        /// <summary>The player answers what the Guide showed during the frame: its callback is called here.</summary>
+        public override void Update(GameTime gameTime) { Guide.Answer(); }
     }
 
     public abstract class Gamer
@@ -64,15 +67,27 @@ namespace Microsoft.Xna.Framework.GamerServices
             throw new InvalidOperationException("No gamer is signed in on controller " + player + ".");
         }
 
-        /// <summary>Completes at once: the callback is called before this returns.</summary>
+        private static Action answer;
+
+        /// <summary>Completes when the GamerServicesComponent next updates, after this returns.</summary>
         public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
         {
             IAsyncResult result = new CompletedResult(state);
-            if (callback != null) callback(result);
+            if (callback != null) answer = () => callback(result);
             return result;
         }
 
-        public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) { return StorageDevice.TheDevice; }
+        internal static void Answer()
+        {
+            Action pending = answer;
+            answer = null;
+            if (pending != null) pending();
+        }
+
+        /// <summary>What the player picks in the selector; null when it is closed without a choice. Only a test's own call changes it.</summary>
+        internal static StorageDevice ChosenDevice = StorageDevice.TheDevice;
+
+        public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) { return ChosenDevice; }
 
         private sealed class CompletedResult : IAsyncResult
         {

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Storage;
 using Xunit;
 
 namespace Constructor.Tests
@@ -48,6 +51,23 @@ namespace Constructor.Tests
                 Assert.Equal(BuildingBlock.Colour.R, loadedTurned.C);
                 Assert.Equal(BuildingBlock.Type.C, loadedTurned.T);
                 Assert.Null(StorageProxy.LoadBoard("Guest", 4));
+            }
+        }
+
+        [Fact]
+        public void TheStorageSelectorClosedWithoutAChoiceIsShownAgain()
+        {
+            using (Session s = new Session(trial: false))
+            {
+                typeof(StorageProxy).GetField("device", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                typeof(StorageProxy).GetField("showed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+                Guide.ChosenDevice = null;
+                s.Press("");
+                Assert.False(StorageProxy.Initialized);
+
+                Guide.ChosenDevice = StorageDevice.TheDevice;
+                s.Press("");
+                Assert.True(StorageProxy.Initialized);
             }
         }
 
