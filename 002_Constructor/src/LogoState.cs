@@ -44,6 +44,7 @@ namespace Constructor
         {
             // Unloads everything in the shared content manager, not only the logo.
             content.Unload();
+            spriteBatch.Dispose();
         }
 
         private void PlaySound()
