@@ -94,7 +94,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             public CompletedResult(object state) { AsyncState = state; }
             public object AsyncState { get; private set; }
             public WaitHandle AsyncWaitHandle { get { return new ManualResetEvent(true); } }
-            public bool CompletedSynchronously { get { return true; } }
+            public bool CompletedSynchronously { get { return false; } }
             public bool IsCompleted { get { return true; } }
         }
     }
