@@ -38,7 +38,7 @@ namespace Constructor
         private readonly Dictionary<BuildingBlock.Colour, DefaultGameObject> caps = 
             new Dictionary<BuildingBlock.Colour, DefaultGameObject>();
 
-        private readonly Dictionary<BuildingBlock.Colour, List<Matrix>> tbd =
+        private readonly Dictionary<BuildingBlock.Colour, List<Matrix>> capTransforms =
             new Dictionary<BuildingBlock.Colour, List<Matrix>>();
 
 
@@ -356,20 +356,21 @@ namespace Constructor
 
             // Cap matrices were queued by DrawBuildingBlock for every block drawn this frame; one
             // instanced draw is issued per colour here, after the board's own meshes.
-            foreach (BuildingBlock.Colour colour in tbd.Keys)
+            foreach (BuildingBlock.Colour colour in capTransforms.Keys)
             {
-                caps[colour].instancedModel.DrawInstances(tbd[colour].ToArray(), camera.ViewMatrix, camera.ProjectionMatrix);
+                caps[colour].instancedModel.DrawInstances(capTransforms[colour].ToArray(), camera.ViewMatrix, camera.ProjectionMatrix);
             }
 
             // The queue must be emptied every frame, or caps would be drawn again on top of the
             // previous frame's matrices and the lists would grow without bound.
-            tbd.Clear();
+            capTransforms.Clear();
         }
 
         /// <summary>
         /// Draws a block, then the stud caps on each grid cell that has nothing stacked on it, then
-        /// recurses into blocks linked horizontally. Untextured blocks queue their caps into tbd
-        /// for instanced drawing; textured ones draw each cap at once with the shared cap object.
+        /// recurses into blocks linked horizontally. Untextured blocks queue their caps into
+        /// capTransforms for instanced drawing; textured ones draw each cap at once with the shared
+        /// cap object.
         /// </summary>
         private void DrawBuildingBlock(GameObject gameObject)
         {
@@ -475,11 +476,11 @@ namespace Constructor
 
             // Queues the caps under this block's colour even when the list is empty, so every
             // drawn colour has a key and DrawBoard finds a matching cap model.
-            if (!tbd.ContainsKey(((BuildingBlock)gameObject).C))
+            if (!capTransforms.ContainsKey(((BuildingBlock)gameObject).C))
             {
-                tbd[((BuildingBlock)gameObject).C] = new List<Matrix>();
+                capTransforms[((BuildingBlock)gameObject).C] = new List<Matrix>();
             }
-            tbd[((BuildingBlock)gameObject).C].AddRange(matrices);
+            capTransforms[((BuildingBlock)gameObject).C].AddRange(matrices);
         }
 
         protected virtual void DrawInfoPanel()
