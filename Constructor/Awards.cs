@@ -84,7 +84,7 @@ namespace Constructor
         internal static Texture2D[] LoadImages(ContentManager content) {
             Texture2D[] images = new Texture2D[MaxAwards];
             for (int i = 0; i < MaxAwards; i++) {
-                images[i] = (Texture2D)content.Load<Texture2D>(String.Format("Textures\\{0}", Awards.Instance[i].Resource));
+                images[i] = content.Load<Texture2D>(String.Format("Textures\\{0}", Awards.Instance[i].Resource));
             }
             return images;
         }

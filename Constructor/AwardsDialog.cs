@@ -98,7 +98,7 @@ namespace Constructor
                 Vector2 size = hugeFont.MeasureString( Empty );
                 Vector2 position = new Vector2(Position.X + (Width / 2) - size.X / 2, Position.Y + 200);
                 spriteBatch.Begin( SpriteBlendMode.AlphaBlend );
-                spriteBatch.DrawString(hugeFont, Empty, position, new Color( (byte)128, (byte)128, (byte)128, (byte)120 ));
+                spriteBatch.DrawString(hugeFont, Empty, position, new Color( 128, 128, 128, 120 ));
                 spriteBatch.End();
             }
             else

@@ -18,7 +18,7 @@ namespace Constructor
             // Asset names are built from the lower-case difficulty and a number starting at 1,
             // such as Boards\board-easy1 to board-easy10.
             for (int i = 0; i < MaxBoards; i++) {
-                boards[i] = (BuildingBlock)content.Load<BuildingBlock>(
+                boards[i] = content.Load<BuildingBlock>(
                     string.Format("Boards\\board-{0}{1}", difficulty.ToString().ToLower(), (i + 1).ToString()));
                 RandomizeColours(boards[i], difficulty);
             }

@@ -134,7 +134,7 @@ namespace Constructor
         /// <summary>
         /// Presence mode to report while this state is active
         /// </summary>
-        public override Microsoft.Xna.Framework.GamerServices.GamerPresenceMode PresenceMode
+        public override GamerPresenceMode PresenceMode
         {
             get { return (GamerPresenceMode)47; }
         }

@@ -251,13 +251,13 @@ namespace Constructor
 
             // The cap mesh is turned a quarter turn about X to stand upright; the floor below does
             // the same.
-            cap.orientation.X = -(float)Math.PI / 2;
+            cap.orientation.X = -MathHelper.PiOver2;
 
             ResetBoard((MainOptions.BoardSize)MainOptions.Instance["Board Size"].Value);
 
             floor = new DefaultGameObject(content.Load<Model>("Meshes\\floor"));
             floor.texture = content.Load<Texture2D>("Textures\\tile");
-            floor.orientation.X = -(float)Math.PI / 2;
+            floor.orientation.X = -MathHelper.PiOver2;
             floor.position.Y =-6;
             floor.color = Color.White;
 
@@ -476,11 +476,11 @@ namespace Constructor
 
             // Queues the caps under this block's colour even when the list is empty, so every
             // drawn colour has a key and DrawBoard finds a matching cap model.
-            if (!capTransforms.ContainsKey(((BuildingBlock)gameObject).C))
+            if (!capTransforms.ContainsKey(block.C))
             {
-                capTransforms[((BuildingBlock)gameObject).C] = new List<Matrix>();
+                capTransforms[block.C] = new List<Matrix>();
             }
-            capTransforms[((BuildingBlock)gameObject).C].AddRange(matrices);
+            capTransforms[block.C].AddRange(matrices);
         }
 
         protected virtual void DrawInfoPanel()
