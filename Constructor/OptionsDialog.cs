@@ -89,8 +89,7 @@ namespace Constructor
 
                 Color enabled = Color.Gray;
                 Color active = Color.White;
-                Color disabled = new Color(50, 50, 50);
-                disabled = new Color(80, 80, 80);
+                Color disabled = new Color(80, 80, 80);
 
                 spriteBatch.Begin();
 

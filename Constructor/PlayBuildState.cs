@@ -114,10 +114,10 @@ namespace Constructor
 			MainOptions.BoardSize size = (MainOptions.BoardSize)MainOptions.Instance["Board Size"].Value;
 			ResetBoard(size);
 
-			BuildingBlock board_ = StorageProxy.LoadBoard(PlayerTagName, file);
+			BuildingBlock loaded = StorageProxy.LoadBoard(PlayerTagName, file);
 
-			if (board_ != null)
-				board = board_;
+			if (loaded != null)
+				board = loaded;
 
 			ResetCamera();
 		}
@@ -127,10 +127,10 @@ namespace Constructor
 			MainOptions.BoardSize size = (MainOptions.BoardSize)MainOptions.Instance["Board Size"].Value;
 			ResetBoard(size);
 
-			BuildingBlock board_ = StorageProxy.LoadBoard(PlayerTagName, slot);
+			BuildingBlock loaded = StorageProxy.LoadBoard(PlayerTagName, slot);
 
-			if (board_ != null)
-				board = board_;
+			if (loaded != null)
+				board = loaded;
 
 			ResetCamera();
 		}

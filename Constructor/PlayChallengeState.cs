@@ -165,9 +165,7 @@ namespace Constructor
 
 				case Substate.Building:
 
-					bool boardsMatch = BoardsMatch();
-
-					if (boardsMatch) {
+					if (BoardsMatch()) {
 						
 						// Reaching the last board ends the run with awards for every board
 						// cleared; earlier boards apply awards for the count cleared so far.
@@ -238,12 +236,12 @@ namespace Constructor
 		private void WaitForInput()
 		{
 			// Wait for key press.
-			var gamepadState_ = GamePad.GetState(controllingPlayer);
+			var gamepadState = GamePad.GetState(controllingPlayer);
 
-			if (Util.SinglePress(Buttons.A, gamepadState_, lastGamePadState) || Util.SinglePress(Buttons.B, gamepadState_, lastGamePadState))
+			if (Util.SinglePress(Buttons.A, gamepadState, lastGamePadState) || Util.SinglePress(Buttons.B, gamepadState, lastGamePadState))
 				complete = true;
 			
-			previousGamePadState = gamepadState_;
+			previousGamePadState = gamepadState;
 		}
 
 		public override void Draw(GameTime gameTime)
@@ -265,13 +263,13 @@ namespace Constructor
 		{
 			spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
-			Viewport viewport_ = graphics.GraphicsDevice.Viewport;
+			Viewport viewport = graphics.GraphicsDevice.Viewport;
 
 			// The end message blinks, shown during even wall-clock seconds.
 			if (DateTime.Now.Second % 2 == 0) {
 				Vector2 strLength = hugeFont.MeasureString(msg);
-				Vector2 offset = new Vector2(viewport_.Width / 2 - strLength.X / 2,
-					viewport_.Height / 2 - strLength.Y);
+				Vector2 offset = new Vector2(viewport.Width / 2 - strLength.X / 2,
+					viewport.Height / 2 - strLength.Y);
 
 				spriteBatch.DrawString(hugeFont, msg, offset, Color.White);
 			}
@@ -282,10 +280,10 @@ namespace Constructor
 				int part = 50;
 				// Centers the row of award images, assuming all are as wide as the first; 3 awards
 				// of width 100 span 450 pixels.
-				int sum = viewport_.Width / 2 - (awardImages[0].Width + part) * givenAwards.Length / 2;
+				int sum = viewport.Width / 2 - (awardImages[0].Width + part) * givenAwards.Length / 2;
 
 				for (int i = 0; i < givenAwards.Length; i++) {
-					Vector2 vec = new Vector2(sum + part / 2, viewport_.Height / 3 - awardImages[0].Height);
+					Vector2 vec = new Vector2(sum + part / 2, viewport.Height / 3 - awardImages[0].Height);
 					int awardIndex = Awards.GetAwardIndex(givenAwards[i]);
 					spriteBatch.Draw(awardImages[awardIndex], vec, Color.White);
 					sum += part + awardImages[awardIndex].Width;

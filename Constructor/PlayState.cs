@@ -123,13 +123,10 @@ namespace Constructor
         /// </summary>
         public override IGameState Next
         {
-            // This getter always returns the previous state; the value read from next is
-            // overwritten.
+            // This getter always returns the previous state.
             get
             {
-                IGameState next = this.next;
-                next = previous;
-                return next;
+                return previous;
             }
         }
 
@@ -530,7 +527,7 @@ namespace Constructor
                     highlight.Cancel();
                 }
                 mode = Mode.Edit;
-                nextBlock.position = new Vector3(selector.position.X, selector.position.Y, selector.position.Z);
+                nextBlock.position = selector.position;
                 if (CollisionDetector.HasColided(board, nextBlock))
                 {
                     AdjustPositionUpward();
@@ -553,7 +550,7 @@ namespace Constructor
                 SoundProxy.PlaySound("change");
                 mode = Mode.Select;
                 freeFall = true;
-                selector.position = new Vector3(nextBlock.position.X, nextBlock.position.Y, nextBlock.position.Z);
+                selector.position = nextBlock.position;
                 BuildingBlock dummyBlock = BuildingBlock.Dummy;
                 dummyBlock.position = selector.position;
                 if (CollisionDetector.HasColided(board, dummyBlock))
