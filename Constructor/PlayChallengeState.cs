@@ -156,7 +156,7 @@ namespace Constructor
 
 						stopWatch.Start();
 					}
-					else if (stopWatch.Countdown < 9 && cameraAngleTotal > -360 * 2 / 2) {
+					else if (stopWatch.Countdown < 9 && cameraAngleTotal > -360) {
 						camera.Angle += cameraAngleInc;
 						cameraAngleTotal += cameraAngleInc;
 					}
