@@ -47,13 +47,13 @@ namespace Constructor
             awards[2] = new Award("Total Recall", "Completed on Hard", "award3");
         }
 
-        private void TryAward( int award, List<Award> raw, int stage ) {
+        private void TryAward( int award, List<Award> awarded, int stage ) {
             // Keeps the best stage reached. An award is granted only when the stage equals the
             // board count, and only once.
             awards[award].Stage = Math.Max(stage, awards[award].Stage);
             if (!awards[award].Awarded && stage == ChallengeBoardFactory.MaxBoards) {
                 awards[award].Awarded = true;
-                raw.Add(awards[award]);
+                awarded.Add(awards[award]);
             }
         }
 

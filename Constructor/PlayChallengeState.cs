@@ -19,7 +19,7 @@ namespace Constructor
 				"Complete! You've done it!", "Complete! Excellent!", "Complete! Impressive!", "Complete! Unstoppable!"
 			};
 
-		static readonly string[] LooseMessages = {
+		static readonly string[] LoseMessages = {
 				"Failed. Try again!", "Failed. Out of time!", "Failed. Unfortunately...", "Failed. Time is up!"
 			};
 
@@ -197,7 +197,7 @@ namespace Constructor
 						stopWatch.Stop();
 						SetSelectMode();
 
-						endMessage = LooseMessages[Util.Random.Next(LooseMessages.Length)];
+						endMessage = LoseMessages[Util.Random.Next(LoseMessages.Length)];
 					}
 					else if (stopWatch.Countdown < 6) {
 						// Plays the countdown sound once per second during the last 5 seconds by
